@@ -1,0 +1,53 @@
+using HarmonyLib;
+using TeleportationMeads.Utils;
+
+namespace TeleportationMeads.Patches;
+
+/// <summary>
+/// Postfix on ZNetScene.Awake that adds the mead recipes to the fermenter.
+/// </summary>
+[HarmonyPatch(typeof(ZNetScene), "Awake")]
+public class ZNetScenePatch
+{
+    public static void Postfix(ZNetScene __instance)
+    {
+        if (__instance == null)
+        {
+            return;
+        }
+
+        // Nothing to do until the scene has prefabs, because the lookups below resolve prefabs by
+        // name.
+        if (__instance.m_prefabs == null || __instance.m_prefabs.Count <= 0)
+        {
+            return;
+        }
+
+        // Registers the mod prefabs first so GetPrefab can find them.
+        RegisterPrefabsToZNetScene.Init();
+
+        var oven = __instance.GetPrefab("fermenter").GetComponent<Fermenter>();
+        foreach (var kvp in Plugin.ToBeFermented)
+        {
+            // Keys are fermenter inputs and values are outputs. Each of these yields 10 items per
+            // batch.
+            oven.m_conversion.Add(new Fermenter.ItemConversion
+            {
+                m_producedItems = 10,
+                m_from = __instance.GetPrefab(kvp.Key.name).GetComponent<ItemDrop>(),
+                m_to = __instance.GetPrefab(kvp.Value.name).GetComponent<ItemDrop>()
+            });
+        }
+
+        foreach (var kvp in Plugin.ToBeFermented2)
+        {
+            // These conversions yield one item per batch.
+            oven.m_conversion.Add(new Fermenter.ItemConversion
+            {
+                m_producedItems = 1,
+                m_from = __instance.GetPrefab(kvp.Key.name).GetComponent<ItemDrop>(),
+                m_to = __instance.GetPrefab(kvp.Value.name).GetComponent<ItemDrop>()
+            });
+        }
+    }
+}
