@@ -17,98 +17,14 @@ namespace TeleportationMeads;
 /// The GUID doubles as the Harmony ID, the ConfigSync ID and the config file name, so changing it
 /// orphans existing config files and breaks sync with peers on the old value.
 /// </summary>
-[BepInPlugin(modGUID, modName, modVersion)]
-public class Plugin : BaseUnityPlugin
+public partial class Plugin : BaseUnityPlugin
 {
-    private const string modGUID = "seltetor.TeleportationMeads";
-    public const string modName = "TeleportationMeads";
-    public const string modAuthor = "seltetor";
-    public const string modVersion = "1.1.8";
     public const string modLink = "https://valheim.thunderstore.io/package/seltetor/TeleportationMeads/";
 
     private static string configFileName = $"{modGUID}.cfg";
     private static string configFileFullPath = BepInEx.Paths.ConfigPath + Path.DirectorySeparatorChar + configFileName;
 
     public static readonly ManualLogSource TMLogger = BepInEx.Logging.Logger.CreateLogSource(modName);
-
-    private static readonly Harmony _harmony = new(modGUID);
-
-    /// <summary>
-    /// Setting MinimumRequiredVersion equal to CurrentVersion means ServerSync accepts only peers
-    /// on exactly this version. Any version bump locks out older clients and servers.
-    /// </summary>
-    private static readonly ConfigSync _configSync = new(modGUID)
-    {
-        DisplayName = modName,
-        CurrentVersion = modVersion,
-        MinimumRequiredVersion = modVersion
-    };
-    /// <summary>
-    /// While this toggle is On, ServerSync lets only server admins change the synced entries.
-    /// </summary>
-    private static ConfigEntry<Toggle> _serverConfigLocked = null!;
-
-    public static BepInEx.Configuration.ConfigEntry<float> _huginsMeadCD = null!;
-    public static BepInEx.Configuration.ConfigEntry<float> _haldorsMeadCD = null!;
-    public static BepInEx.Configuration.ConfigEntry<float> _odinsMeadCD = null!;
-    public static BepInEx.Configuration.ConfigEntry<float> _knarrsMeadCD = null!;
-    public static BepInEx.Configuration.ConfigEntry<float> _herculesMeadCD = null!;
-    public static BepInEx.Configuration.ConfigEntry<float> _herculesMeadEffectDuration = null!;
-    public static BepInEx.Configuration.ConfigEntry<float> _dvergersMeadCD = null!;
-    public static BepInEx.Configuration.ConfigEntry<float> _hildirsMeadCD = null!;
-
-    /// <summary>
-    /// These are shared mutable state with no locking. They are only touched from Unity's main
-    /// thread, including config reloads, which are marshalled there by the watcher.
-    /// </summary>
-    public static Vector3 _savedPosition;
-    public static Vector3 _spawnPoint;
-    public static Vector3 _startPoint;
-    public static Vector3 _traderPoint;
-    public static Vector3 _hildirPoint;
-    public static bool _portalActivated;
-
-    public static bool _haldorsMeadUsed;
-    public static bool _odinsMeadUsed;
-    public static bool _huginsMeadUsed;
-
-    public static bool _dvergersMeadUsed;
-
-    public static bool _hildirsMeadUsed;
-
-    public static bool _countBegan;
-
-    public static Plugin _Instance = null!;
-    /// <summary>
-    /// Each base prefab may appear as a key only once across its dictionary, because Dictionary.Add
-    /// throws on a duplicate key.
-    /// </summary>
-    public static readonly Dictionary<GameObject, GameObject> ToBeFermented = new();
-    public static readonly Dictionary<GameObject, GameObject> ToBeFermented2 = new();
-
-    /// <summary>
-    /// Every entry goes through this wrapper so it is both bound in the BepInEx file and registered
-    /// with ServerSync. Passing synchronizedConfig false keeps the value client-local, though it is
-    /// still listed with ServerSync.
-    /// </summary>
-    public BepInEx.Configuration.ConfigEntry<T> config<T>(string group, string name, T value, ConfigDescription description,
-        bool synchronizedConfig = true)
-    {
-        // A suffix is appended so the file shows the sync status. For example, "Enable/Disables
-        // recipe. (Needs logout)" becomes "... (Needs logout) [Synced with Server]". Acceptable
-        // ranges and tags are carried over unchanged.
-        ConfigDescription extendedDescription =
-            new(
-                description.Description +
-                (synchronizedConfig ? " [Synced with Server]" : " [Not Synced with Server]"),
-                description.AcceptableValues, description.Tags);
-        ConfigEntry<T> configEntry = Config.Bind(group, name, value, extendedDescription);
-
-        SyncedConfigEntry<T> syncedConfigEntry = _configSync.AddConfigEntry(configEntry);
-        syncedConfigEntry.SynchronizedConfig = synchronizedConfig;
-
-        return configEntry;
-    }
 
     private void ConfigWatcher()
     {
@@ -238,6 +154,6 @@ public class Plugin : BaseUnityPlugin
     {
         // Saving first persists in-memory values before the patches are removed.
         Config.Save();
-        _harmony.UnpatchSelf();
+        _harmony.UnpatchAll(_harmony.Id);
     }
 }

@@ -15,9 +15,11 @@ namespace TeleportationMeads
 {
     [BepInPlugin(modGUID, modName, modVersion)]
 
-    public class Plugin : BaseUnityPlugin
+    public partial class Plugin : BaseUnityPlugin
     {
         #region GLOBALS
+        public enum Toggle { On = 1, Off = 0 }
+
         // general plugin info
         private const string modGUID = "seltetor.TeleportationMeads";
         public const string modName = "TeleportationMeads";
@@ -62,71 +64,6 @@ namespace TeleportationMeads
             syncedConfigEntry.SynchronizedConfig = synchronizedConfig;
 
             return configEntry;
-        }
-
-        public void Awake()
-        {
-            _Instance = this;
-
-            // Each Bind below would otherwise write the file; saving is switched back on and done
-            // once at the end of Awake.
-            Config.SaveOnConfigSet = false;
-
-            Localizer.Load(); // Use this to load the localizations
-
-            // While this toggle is On, ServerSync lets only server admins change the synced
-            // entries.
-            _serverConfigLocked = config("1- ServerSync", "Lock Configuration", Toggle.On, new ConfigDescription("If On, the configuration is locked and can be changed by server admins only."));
-            _configSync.AddLockingConfigEntry(_serverConfigLocked);
-
-            // Must run before the fermenting tables are filled, because their keys and values are
-            // the prefabs loaded here.
-            PrefabSetup.Init();
-
-            string haldorsMead = "Haldors Mead";
-            // BepInEx clamps values outside 30–420 seconds into the range; every cooldown here
-            // uses the same bounds.
-            _haldorsMeadCD = config(haldorsMead, "Haldors Mead Cooldown", 60f, new ConfigDescription("Haldor's mead cooldown duration in seconds. (Recommended: 60)", new AcceptableValueRange<float>(30f, 420f)));
-            string odinsMead = "Odins Mead";
-            _odinsMeadCD = config(odinsMead, "Odins Mead Cooldown", 120f, new ConfigDescription("Odin's mead cooldown duration in seconds. (Recommended: 120)", new AcceptableValueRange<float>(30f, 420f)));
-            string knarrsMead = "Knarrs Mead";
-            _knarrsMeadCD = config(knarrsMead, "Knarrs Mead Cooldown", 60f, new ConfigDescription("Knarr's mead cooldown duration in seconds. (Recommended: 60)", new AcceptableValueRange<float>(30f, 420f)));
-            string huginsMead = "Hugins Mead";
-            _huginsMeadCD = config(huginsMead, "Hugins Mead Cooldown", 120f, new ConfigDescription("Hugin's Mead cooldown duration in seconds. (Recommended: 120)", new AcceptableValueRange<float>(30f, 420f)));
-            string herculesMead = "Hercules Mead";
-            _herculesMeadCD = config(herculesMead, "Hercules Mead Cooldown", 420f, new ConfigDescription("Hercules mead cooldown duration in seconds. (Recommended: 420)", new AcceptableValueRange<float>(30f, 420f)));
-            // The buff duration shares the 30–420 second range, so at the defaults it ends 120
-            // seconds before the 420 second cooldown does.
-            _herculesMeadEffectDuration = config(herculesMead, "Herculean Buff Duration", 300f, new ConfigDescription("Herculean Buff duration in seconds. (Recommended: 300)", new AcceptableValueRange<float>(30f, 420f)));
-            string dvergersMead = "Dvergers Mead";
-            _dvergersMeadCD = config(dvergersMead, "Dvergers Mead Cooldown", 120f, new ConfigDescription("Dvergers mead cooldown duration in seconds. (Recommended: 120)", new AcceptableValueRange<float>(30f, 420f)));
-            string hildirsMead = "Hildirs Mead";
-            _hildirsMeadCD = config(hildirsMead, "Hildirs Mead Cooldown", 120f, new ConfigDescription("Hildirs mead cooldown duration in seconds.", new AcceptableValueRange<float>(30f, 420f)));
-
-            // Each base prefab can be a key only once per table; Dictionary.Add throws on a
-            // duplicate or null key.
-            ToBeFermented.Add(PrefabSetup._haldorMeadBase, PrefabSetup._haldorMead);
-            ToBeFermented2.Add(PrefabSetup._odinMeadBase, PrefabSetup._odinMead);
-            ToBeFermented.Add(PrefabSetup._knarrMeadBase, PrefabSetup._knarrMead);
-            ToBeFermented.Add(PrefabSetup._huginMeadBase, PrefabSetup._huginMead);
-            ToBeFermented.Add(PrefabSetup._herculesMeadBase, PrefabSetup._herculesMead);
-            ToBeFermented2.Add(PrefabSetup._dvergrMeadBase, PrefabSetup._dvergrMead);
-            ToBeFermented2.Add(PrefabSetup._hildirsMeadBase, PrefabSetup._hildirsMead);
-
-            // Harmony patching comes last, so no patch runs before the prefabs, config entries and
-            // fermenting tables above exist.
-            ConfigSetup.Init();
-            Assembly assembly = Assembly.GetExecutingAssembly();
-            _harmony.PatchAll(assembly);
-
-            Config.SaveOnConfigSet = true;
-            Config.Save();
-        }
-
-        private void OnDestroy()
-        {
-            // Persists values changed during the session.
-            Config.Save();
         }
         #endregion
     }
