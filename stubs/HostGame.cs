@@ -138,14 +138,13 @@ public class SEMan
 	/// Runs a copy of the effect, so the database's own one is left as it is. An effect of the same
 	/// name starts again.
 	/// </summary>
-	public StatusEffect AddStatusEffect(StatusEffect statusEffect)
+	public void AddStatusEffect(StatusEffect statusEffect)
 	{
 		m_statusEffects.RemoveAll(effect => effect.name == statusEffect.name);
 		StatusEffect running = UnityEngine.Object.Instantiate(statusEffect);
 		running.m_time = 0f;
 		m_statusEffects.Add(running);
 		ShowMessage(running.m_startMessageType, running.m_startMessage);
-		return running;
 	}
 
 	public bool HaveStatusEffect(int nameHash) =>
@@ -190,24 +189,20 @@ public class Player : MonoBehaviour
 	/// </summary>
 	public bool IsTeleportable(bool flag) => m_inventory.All(item => item.m_shared.m_teleportable);
 
-	public bool TeleportTo(Vector3 pos, Quaternion rot, bool distantTeleport)
+	public void TeleportTo(Vector3 pos, Quaternion rot, bool distantTeleport)
 	{
 		transform.position = pos;
 		transform.rotation = rot;
-		return true;
 	}
 
 	/// <summary>
 	/// Uses the item up and starts its consume effect, if it has one.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public bool ConsumeItem(ItemDrop.ItemData item)
+	public void ConsumeItem(ItemDrop.ItemData item)
 	{
-		if (!m_inventory.Remove(item))
-			return false;
-		if (item.m_shared.m_consumeStatusEffect)
+		if (m_inventory.Remove(item) && item.m_shared.m_consumeStatusEffect)
 			m_seman.AddStatusEffect(item.m_shared.m_consumeStatusEffect);
-		return true;
 	}
 
 	/// <summary>

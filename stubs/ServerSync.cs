@@ -35,7 +35,4 @@ public abstract class SyncedConfigEntryBase(ConfigEntryBase baseConfig)
 	public bool SynchronizedConfig { get; set; } = true;
 }
 
-public class SyncedConfigEntry<T>(ConfigEntry<T> sourceConfig) : SyncedConfigEntryBase(sourceConfig)
-{
-	public ConfigEntry<T> SourceConfig { get; } = sourceConfig;
-}
+public class SyncedConfigEntry<T>(ConfigEntry<T> sourceConfig) : SyncedConfigEntryBase(sourceConfig);

@@ -117,14 +117,12 @@ public struct Vector3
 
 public struct Quaternion
 {
-	public float x, y, z, w;
-
-	public static Quaternion identity => new() { w = 1f };
+	public static Quaternion identity => default;
 }
 
 public static class Time
 {
-	public static float fixedDeltaTime { get; set; } = 0.02f;
+	public static float fixedDeltaTime { get; } = 0.02f;
 }
 
 /// <summary>

@@ -14,11 +14,13 @@ namespace TeleportationMeads.Tests;
 /// The plug-in loads once, as in the game: the host example starts it on a config file that
 /// already holds a few values.
 /// </summary>
-public sealed class GameFixture
+public sealed class GameFixture : IDisposable
 {
+	private readonly string configPath;
+
 	public GameFixture()
 	{
-		string configPath = Path.Combine(Path.GetTempPath(), "meads-tests-" + Guid.NewGuid().ToString("N"));
+		configPath = Path.Combine(Path.GetTempPath(), "meads-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(configPath);
 		File.WriteAllText(Path.Combine(configPath, "seltetor.TeleportationMeads.cfg"), """
 			[Odins Mead]
@@ -32,6 +34,8 @@ public sealed class GameFixture
 			""");
 		Host.Start(configPath);
 	}
+
+	public void Dispose() => Directory.Delete(configPath, true);
 }
 
 [CollectionDefinition("Game")]
