@@ -10,7 +10,8 @@ namespace Example;
 
 /// <summary>
 /// The host's part: lays out what the game has, loads the plug-in as the loader does, then plays
-/// one action a line: a mead's prefab name drinks one, "wait N" lets N seconds of game time pass.
+/// one action a line: a mead's prefab name drinks one, another item's gives one to carry, "wait N"
+/// lets N seconds of game time pass. When the input ends, the game closes.
 /// </summary>
 public static class Host
 {
@@ -30,6 +31,7 @@ public static class Host
 		while (Console.ReadLine() is { } line)
 			if (line.Trim().Length > 0)
 				Act(line.Trim());
+		UnityEngine.Object.Destroy(Plugin.gameObject);
 	}
 
 	public static void Start(string configPath)
@@ -64,7 +66,7 @@ public static class Host
 		foreach (string item in Items)
 		{
 			GameObject prefab = new(item);
-			prefab.AddComponent<ItemDrop>();
+			prefab.AddComponent<ItemDrop>().m_itemData.m_shared.m_teleportable = item != "CopperOre";
 			MenuDB.m_items.Add(prefab);
 			Scene.m_prefabs.Add(prefab);
 		}
@@ -106,20 +108,21 @@ public static class Host
 	{
 		MessageHud.instance.m_lastMessage = "";
 		string[] words = action.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-		string mead = null;
+		string named = null;
 		if (words is ["wait", var seconds] && float.TryParse(seconds, CultureInfo.InvariantCulture, out float wait))
 			for (int step = (int)Math.Round(wait / Time.fixedDeltaTime); step > 0; step--)
 				Player.FixedUpdate();
 		else if (ObjectDB.instance.GetItemPrefab(words[0]) is { } prefab && prefab.GetComponent<ItemDrop>() is { } drop)
 		{
-			mead = prefab.name;
+			named = prefab.name;
 			ItemDrop.ItemData item = new() { m_shared = drop.m_itemData.m_shared, m_dropPrefab = prefab };
 			Player.m_inventory.Add(item);
-			Player.ConsumeItem(item);
+			if (Plugin.ToBeFermented.Values.Concat(Plugin.ToBeFermented2.Values).Contains(prefab))
+				Player.ConsumeItem(item);
 		}
 		else
 		{
-			Console.WriteLine($"Unknown action \"{action}\": type a mead's prefab name or \"wait N\".");
+			Console.WriteLine($"Unknown action \"{action}\": type an item's prefab name or \"wait N\".");
 			return;
 		}
 
@@ -129,7 +132,7 @@ public static class Host
 			Console.WriteLine($"  effect {effect.m_name}: {effect.m_ttl - effect.m_time:F0}s left");
 		if (MessageHud.instance.m_lastMessage.Length > 0)
 			Console.WriteLine($"  message: {MessageHud.instance.m_lastMessage}");
-		if (mead != null)
-			Console.WriteLine($"  {mead} left: {Player.m_inventory.Count(i => i.m_dropPrefab.name == mead)}");
+		if (named != null)
+			Console.WriteLine($"  {named} left: {Player.m_inventory.Count(i => i.m_dropPrefab.name == named)}");
 	}
 }

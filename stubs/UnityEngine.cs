@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine;
 
@@ -29,6 +30,17 @@ public class Object
 		return copy;
 	}
 
+	/// <summary>
+	/// A destroyed game object sends OnDestroy to each of its components that has one.
+	/// </summary>
+	public static void Destroy(Object obj)
+	{
+		if (obj is GameObject gameObject)
+			foreach (Component component in gameObject._components)
+				component.GetType().GetMethod("OnDestroy", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)
+					?.Invoke(component, null);
+	}
+
 	internal static T[] FindAll<T>() where T : Object
 	{
 		lock (s_loaded)
@@ -43,7 +55,7 @@ public static class Resources
 
 public class GameObject : Object
 {
-	private readonly List<Component> _components = new();
+	internal readonly List<Component> _components = new();
 
 	public GameObject(string name = "")
 	{

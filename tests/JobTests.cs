@@ -87,7 +87,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Item_database_gets_the_effects_items_and_cauldron_recipes_and_CopyOtherDB_registers_them_again()
+	public void Item_database_gets_the_effects_items_and_cauldron_recipes_and_CopyOtherDB_registers_them_again_once()
 	{
 		foreach (string effect in new[] { "seltetor_tpmeads_cd", "seltetor_herculesmead_cd", "seltetor_herculeanbuff_duration" })
 			Assert.NotNull(Host.MenuDB.GetStatusEffect(effect.GetStableHashCode()));
@@ -99,6 +99,7 @@ public class JobTests
 			haldor.m_resources.Select(requirement => $"{requirement.m_resItem.name} {requirement.m_amount}"));
 
 		ObjectDB vanilla = VanillaDB();
+		vanilla.m_recipes.AddRange(Host.MenuDB.m_recipes);
 		ObjectDB world = new GameObject("_GameMain").AddComponent<ObjectDB>();
 		try
 		{
@@ -106,7 +107,7 @@ public class JobTests
 			world.CopyOtherDB(vanilla);
 			Assert.All(Meads, mead => Assert.NotNull(world.GetItemPrefab($"BTM_{mead}Mead")));
 			Assert.All(Meads, mead => Assert.NotNull(world.GetItemPrefab($"BTM_{mead}MeadBase")));
-			Assert.Equal(7, world.m_recipes.Count);
+			Assert.Equal(Meads.Select(mead => $"BTM_{mead}MeadBase").Order(), world.m_recipes.Select(recipe => recipe.m_item.name).Order());
 		}
 		finally
 		{
@@ -128,7 +129,8 @@ public class JobTests
 	public void Not_teleportable_player_is_refused_teleport_meads_but_not_odins_mead()
 	{
 		NewPlayer();
-		Host.Player.m_inventory.Add(new ItemDrop.ItemData { m_shared = new() { m_teleportable = false }, m_dropPrefab = Host.MenuDB.GetItemPrefab("CopperOre") });
+		Host.Act("CopperOre");
+		Assert.Equal(1, Left("CopperOre"));
 		Host.Act("BTM_HaldorMead");
 		Assert.Equal(CantTeleport, Message);
 		Assert.Equal(1, Left("BTM_HaldorMead"));
@@ -263,6 +265,31 @@ public class JobTests
 		finally
 		{
 			Host.Game.GetPlayerProfile().SetCustomSpawnPoint(spawnPoint);
+		}
+	}
+
+	[Fact]
+	public void Destroying_the_plugins_object_saves_the_config_held_in_memory_and_removes_the_patches()
+	{
+		string path = Host.Plugin.Config.ConfigFilePath;
+		string original = File.ReadAllText(path);
+		MethodInfo consumeItem = AccessTools.Method(typeof(Player), "ConsumeItem");
+		try
+		{
+			File.WriteAllText(path, original.Replace("Haldors Mead Cooldown = 60", "Haldors Mead Cooldown = 999"));
+			WaitFor(() => Plugin._haldorsMeadCD.Value == 420f);
+			Assert.Contains("Haldors Mead Cooldown = 999", File.ReadAllLines(path));
+
+			Object.Destroy(Host.Plugin.gameObject);
+			Assert.Contains("Haldors Mead Cooldown = 420", File.ReadAllLines(path));
+			Assert.Empty(Harmony.GetPatchInfo(consumeItem).Owners);
+		}
+		finally
+		{
+			if (Harmony.GetPatchInfo(consumeItem).Owners.Count == 0)
+				((Harmony)AccessTools.Field(typeof(Plugin), "_harmony").GetValue(null)).PatchAll(typeof(Plugin).Assembly);
+			File.WriteAllText(path, original);
+			WaitFor(() => Plugin._haldorsMeadCD.Value == 60f);
 		}
 	}
 

@@ -76,16 +76,16 @@ namespace TeleportationMeads.Utils
 
 
         /// <summary>
-        /// Contains matches this exact recipe object. A re-added recipe is moved to the end of the
-        /// list.
+        /// Replaces a recipe of the same name unless overWrite is false. The new recipe goes to the
+        /// end of the list.
         /// </summary>
         public static void AddRecipe(this ObjectDB objectDB, Recipe recipe, bool overWrite = true)
         {
-            if (objectDB.m_recipes.Contains(recipe))
+            if (objectDB.m_recipes.Find(existing => existing.name == recipe.name) is { } existingRecipe)
             {
                 if (!overWrite)
                     return;
-                objectDB.m_recipes.Remove(recipe);
+                objectDB.m_recipes.Remove(existingRecipe);
             }
 
             objectDB.m_recipes.Add(recipe);
