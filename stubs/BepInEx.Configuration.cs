@@ -34,11 +34,6 @@ public class ConfigFile
 	public string ConfigFilePath { get; }
 
 	/// <summary>
-	/// While on, binding an entry or setting its value saves the file.
-	/// </summary>
-	public bool SaveOnConfigSet { get; set; } = true;
-
-	/// <summary>
 	/// The entry takes the value already in the file, else its default.
 	/// </summary>
 	public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, ConfigDescription configDescription = null)
@@ -98,9 +93,12 @@ public class ConfigFile
 		}
 	}
 
+	/// <summary>
+	/// Binding an entry or setting its value saves the file, except during a reload.
+	/// </summary>
 	internal void OnSettingChanged()
 	{
-		if (SaveOnConfigSet && !_reloading)
+		if (!_reloading)
 			Save();
 	}
 
