@@ -97,7 +97,7 @@ public static class Host
 
 	public static void NewPlayer()
 	{
-		Player = new GameObject("Player").AddComponent<Player>();
+		Player.m_localPlayer = Player = new GameObject("Player").AddComponent<Player>();
 		Player.transform.position = new Vector3(500f, 40f, -300f);
 	}
 

@@ -69,8 +69,7 @@ public partial class Plugin : BaseUnityPlugin
 
     public void Awake()
     {
-        // The localizer must load before any Localize call below, because the config section names
-        // are localized strings. Otherwise the raw tokens would become section names.
+        // Gives the game the words of the meads' names.
         LocalizationManager.Localizer.Load();
         _Instance = this;
         // The locking entry is registered before any other synced entry so the lock applies to all
@@ -83,47 +82,47 @@ public partial class Plugin : BaseUnityPlugin
         // that PrefabSetup exposes.
         Patches.PrefabSetup.Init();
 
-        // Section names come from the active language, so switching language produces new sections
-        // in the file and the old values are no longer read.
-        string localizedHaldorsMead = Localization.instance.Localize("$btm_haldormead").Trim();
+        // Section names are alike in every language, so a language switch keeps the saved values
+        // and peers in other languages sync the same entries.
+        string haldorsMead = "Haldors Mead";
         // Every cooldown is clamped to 30–420 seconds. A value outside that range in the file is
         // replaced by the nearest bound when loaded.
-        _haldorsMeadCD = config(localizedHaldorsMead, "Haldors Mead Cooldown", 60f, new ConfigDescription(
+        _haldorsMeadCD = config(haldorsMead, "Haldors Mead Cooldown", 60f, new ConfigDescription(
             "Haldor's mead cooldown duration in seconds. (Recommended: 60)",
             new AcceptableValueRange<float>(30f, 420f)));
 
-        string localizedOdinsMead = Localization.instance.Localize("$btm_odinmead").Trim();
-        _odinsMeadCD = config(localizedOdinsMead, "Odins Mead Cooldown", 120f, new ConfigDescription(
+        string odinsMead = "Odins Mead";
+        _odinsMeadCD = config(odinsMead, "Odins Mead Cooldown", 120f, new ConfigDescription(
             "Odin's mead cooldown duration in seconds. (Recommended: 120)",
             new AcceptableValueRange<float>(30f, 420f)));
 
-        string localizedKnarrsMead = Localization.instance.Localize("$btm_knarrmead").Trim();
-        _knarrsMeadCD = config(localizedKnarrsMead, "Knarrs Mead Cooldown", 60f, new ConfigDescription(
+        string knarrsMead = "Knarrs Mead";
+        _knarrsMeadCD = config(knarrsMead, "Knarrs Mead Cooldown", 60f, new ConfigDescription(
             "Knarr's mead cooldown duration in seconds. (Recommended: 60)",
             new AcceptableValueRange<float>(30f, 420f)));
 
-        string localizedHuginsMead = Localization.instance.Localize("$btm_huginmead").Trim();
-        _huginsMeadCD = config(localizedHuginsMead, "Hugins Mead Cooldown", 120f, new ConfigDescription(
+        string huginsMead = "Hugins Mead";
+        _huginsMeadCD = config(huginsMead, "Hugins Mead Cooldown", 120f, new ConfigDescription(
             "Hugin's mead cooldown duration in seconds. (Recommended: 120)",
             new AcceptableValueRange<float>(30f, 420f)));
 
-        string localizedHerculesMead = Localization.instance.Localize("$btm_herculesmead").Trim();
-        _herculesMeadCD = config(localizedHerculesMead, "Hercules Mead Cooldown", 420f, new ConfigDescription(
+        string herculesMead = "Hercules Mead";
+        _herculesMeadCD = config(herculesMead, "Hercules Mead Cooldown", 420f, new ConfigDescription(
             "Hercules mead cooldown duration in seconds. (Recommended: 420)",
             new AcceptableValueRange<float>(30f, 420f)));
         // The buff duration shares the Hercules section and has the same 30–420 second range as
         // the cooldowns.
-        _herculesMeadEffectDuration = config(localizedHerculesMead, "Herculean Buff Duration", 300f,
+        _herculesMeadEffectDuration = config(herculesMead, "Herculean Buff Duration", 300f,
             new ConfigDescription("Herculean Buff duration in seconds. (Recommended: 300)",
                 new AcceptableValueRange<float>(30f, 420f)));
 
-        string localizedDvergersMead = Localization.instance.Localize("$btm_dvergrmead").Trim();
-        _dvergersMeadCD = config(localizedDvergersMead, "Dvergers Mead Cooldown", 120f, new ConfigDescription(
+        string dvergersMead = "Dvergers Mead";
+        _dvergersMeadCD = config(dvergersMead, "Dvergers Mead Cooldown", 120f, new ConfigDescription(
             "Dvergers mead cooldown duration in seconds. (Recommended: 120)",
             new AcceptableValueRange<float>(30f, 420f)));
 
-        string localizedHildirsMead = Localization.instance.Localize("$btm_hildirsmead").Trim();
-        _hildirsMeadCD = config(localizedHildirsMead, "Hildirs Mead Cooldown", 120f,
+        string hildirsMead = "Hildirs Mead";
+        _hildirsMeadCD = config(hildirsMead, "Hildirs Mead Cooldown", 120f,
             new ConfigDescription("Hildirs mead cooldown duration in seconds.",
                 new AcceptableValueRange<float>(30f, 420f)));
 

@@ -174,6 +174,11 @@ public class SEMan
 
 public class Player : MonoBehaviour
 {
+	/// <summary>
+	/// The player this game plays; the others are other players' characters.
+	/// </summary>
+	public static Player m_localPlayer;
+
 	public float m_maxCarryWeight = 300f;
 	/// <summary>
 	/// The items carried, one entry each.

@@ -20,7 +20,7 @@ public class JobTests
 	private const string CantTeleport = "<size=28>You can't teleport right now.</size>";
 
 	[Fact]
-	public void Load_binds_localized_config_loads_the_prefabs_fills_the_tables_and_patches()
+	public void Load_binds_and_saves_the_config_loads_the_prefabs_fills_the_tables_and_patches()
 	{
 		string[] sections = File.ReadAllLines(Host.Plugin.Config.ConfigFilePath).Where(line => line.StartsWith('[')).ToArray();
 		Assert.Equal(15, sections.Length);
@@ -41,12 +41,27 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Config_file_values_are_used_and_out_of_range_cooldowns_clamped()
+	public void Config_file_values_are_used_in_any_language_and_out_of_range_cooldowns_clamped()
 	{
 		Assert.Equal(90f, Plugin._odinsMeadCD.Value);
 		Assert.Equal(30f, Plugin._huginsMeadCD.Value);
 		Assert.Equal(60f, Plugin._haldorsMeadCD.Value);
 		Assert.Contains("Odins Mead Cooldown = 90", File.ReadAllLines(Host.Plugin.Config.ConfigFilePath));
+
+		// The recipe settings bound again in another language are still the file's.
+		ConfigSync sync = (ConfigSync)AccessTools.Field(typeof(Plugin), "_configSync").GetValue(null);
+		int synced = sync.Entries.Count;
+		Localization.instance.AddWord("btm_hildirsmeadbase", "Metbasis- Hildirs Met");
+		try
+		{
+			ConfigSetup.Init();
+			Assert.False(ConfigSetup._hildirsMeadBaseEnable.Value);
+		}
+		finally
+		{
+			Localization.instance.AddWord("btm_hildirsmeadbase", "Mead Base- Hildirs Mead");
+			sync.Entries.RemoveRange(synced, sync.Entries.Count - synced);
+		}
 	}
 
 	[Fact]
@@ -169,7 +184,7 @@ public class JobTests
 	[Theory]
 	[InlineData("BTM_DvergrMead", "Vendor_BlackForest", "Trader not found, try again later..")]
 	[InlineData("BTM_HildirsMead", "Hildir_camp", "Hildirs Camp not found, try again later..")]
-	public void Trader_mead_with_no_such_location_logs_it_and_leaves_the_player(string mead, string location, string logged)
+	public void Trader_mead_with_no_such_location_logs_it_leaves_the_player_and_is_kept_without_a_cooldown(string mead, string location, string logged)
 	{
 		NewPlayer();
 		var removed = Host.Zones.m_locationInstances.Where(instance => instance.m_name == location).ToList();
@@ -178,6 +193,8 @@ public class JobTests
 		{
 			Assert.Contains(logged, Logged(() => Host.Act(mead)));
 			AssertAt(Start, Position);
+			Assert.Equal(1, Left(mead));
+			Assert.False(Host.Player.GetSEMan().HaveStatusEffect("seltetor_tpmeads_cd".GetStableHashCode()));
 		}
 		finally
 		{
@@ -203,8 +220,11 @@ public class JobTests
 	public void Hercules_mead_doubles_carry_weight_for_the_buff_and_is_refused_in_its_cooldown()
 	{
 		NewPlayer();
+		Player other = new GameObject("Player").AddComponent<Player>();
 		Host.Act("BTM_HerculesMead");
 		Assert.Equal(600f, Host.Player.m_maxCarryWeight);
+		other.FixedUpdate();
+		Assert.Equal(300f, other.m_maxCarryWeight);
 		Host.Act("BTM_HerculesMead");
 		Assert.Equal("<size=28>Can't be use right now.</size>", Message);
 		Assert.Equal(600f, Host.Player.m_maxCarryWeight);

@@ -46,7 +46,6 @@ public class PlayerPatch
                 // The ttl is set before AddStatusEffect so the cooldown uses this mead's own
                 // configured length.
                 statusEffect.m_ttl = Plugin._dvergersMeadCD.Value;
-                __instance.GetSEMan().AddStatusEffect(statusEffect);
 
                 Dictionary<Vector3, string> m_TempCurrentVendorList = new();
                 // Searches for the location closest to the world origin, not the one closest to
@@ -70,11 +69,13 @@ public class PlayerPatch
                     Plugin._odinsMeadUsed = false;
                     Plugin._hildirsMeadUsed = false;
 
+                    __instance.GetSEMan().AddStatusEffect(statusEffect);
                     __instance.TeleportTo(Plugin._traderPoint, playtr.rotation, true);
                 }
                 else
                 {
                     Logging.LogInfo("Trader not found, try again later..");
+                    return false;
                 }
             }
                 break;
@@ -98,10 +99,9 @@ public class PlayerPatch
                     statusEffect.m_ttl = Plugin._huginsMeadCD.Value;
                 };
                 statusEffect.m_ttl = Plugin._huginsMeadCD.Value;
-                __instance.GetSEMan().AddStatusEffect(statusEffect);
 
                 var instance2 = Game.instance;
-                // If the start location has no icon, no teleport happens.
+                // If the start location has no icon, no teleport happens and the mead is kept.
                 if (ZoneSystem.instance.GetLocationIcon(instance2.m_StartLocation, out Vector3 vector3))
                 {
                     // The target is two units above the start location icon.
@@ -116,7 +116,13 @@ public class PlayerPatch
                     Plugin._dvergersMeadUsed = false;
                     Plugin._hildirsMeadUsed = false;
 
+                    __instance.GetSEMan().AddStatusEffect(statusEffect);
                     __instance.TeleportTo(Plugin._startPoint, playtr.rotation, true);
+                }
+                else
+                {
+                    Logging.LogInfo("Start location not found, try again later..");
+                    return false;
                 }
             }
                 break;
@@ -305,7 +311,6 @@ public class PlayerPatch
                     statusEffect.m_ttl = Plugin._hildirsMeadCD.Value;
                 };
                 statusEffect.m_ttl = Plugin._hildirsMeadCD.Value;
-                __instance.GetSEMan().AddStatusEffect(statusEffect);
 
                 Dictionary<Vector3, string> m_TempCurrentVendorList = new();
                 if (ZoneSystem.instance.FindClosestLocation("Hildir_camp", Vector3.zero, out ZoneSystem.LocationInstance locationInstance))
@@ -322,11 +327,13 @@ public class PlayerPatch
                     Plugin._odinsMeadUsed = false;
                     Plugin._hildirsMeadUsed = true;
 
+                    __instance.GetSEMan().AddStatusEffect(statusEffect);
                     __instance.TeleportTo(Plugin._hildirPoint, playtr.rotation, true);
                 }
                 else
                 {
                     Logging.LogInfo("Hildirs Camp not found, try again later..");
+                    return false;
                 }
             }
                 break;
@@ -336,14 +343,14 @@ public class PlayerPatch
     }
 
     /// <summary>
-    /// Runs after every Player.FixedUpdate. It does nothing while the buff is active or while no
-    /// doubling is pending.
+    /// Runs after every Player.FixedUpdate. It does nothing for other players than the local one,
+    /// while the buff is active or while no doubling is pending.
     /// </summary>
     [HarmonyPatch(typeof(Player), "FixedUpdate")]
     [HarmonyPostfix]
     public static void FixedUpdate_Postfix(ref Player __instance)
     {
-        if (__instance.GetSEMan().HaveStatusEffect("seltetor_herculeanbuff_duration") || !Plugin._countBegan)
+        if (__instance != Player.m_localPlayer || __instance.GetSEMan().HaveStatusEffect("seltetor_herculeanbuff_duration") || !Plugin._countBegan)
         {
             return;
         }

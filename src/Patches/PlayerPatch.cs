@@ -40,10 +40,9 @@ public class PlayerPatch
                 StatusEffect dvergersCD =
                     ObjectDB.instance.GetStatusEffect("seltetor_tpmeads_cd".GetStableHashCode());
                 dvergersCD.m_ttl = Plugin._dvergersMeadCD.Value;
-                __instance.GetSEMan().AddStatusEffect(dvergersCD);
                 // The search starts from the world origin, so it finds the vendor closest to the
-                // centre of the world, not to the player. The cooldown has already started, so it
-                // runs even when no vendor is found.
+                // centre of the world, not to the player. With no vendor found, the mead is kept
+                // and the cooldown does not start.
                 if (ZoneSystem.instance.FindClosestLocation("Vendor_BlackForest", Vector3.zero, out var closest))
                 {
                     // One unit up, so the player does not arrive inside the ground at the
@@ -61,11 +60,13 @@ public class PlayerPatch
                     Plugin._haldorsMeadUsed = false;
                     Plugin._odinsMeadUsed = false;
                     Plugin._hildirsMeadUsed = false;
+                    __instance.GetSEMan().AddStatusEffect(dvergersCD);
                     __instance.TeleportTo(Plugin._traderPoint, transform.rotation, true);
                 }
                 else
                 {
                     Logging.LogInfo("Trader not found, try again later..");
+                    return false;
                 }
 
                 break;
@@ -80,7 +81,6 @@ public class PlayerPatch
 
                 StatusEffect huginsCD = ObjectDB.instance.GetStatusEffect("seltetor_tpmeads_cd".GetStableHashCode());
                 huginsCD.m_ttl = Plugin._huginsMeadCD.Value;
-                __instance.GetSEMan().AddStatusEffect(huginsCD);
                 var game = Game.instance;
                 if (ZoneSystem.instance.GetLocationIcon(game.m_StartLocation, out var hStonePosition))
                 {
@@ -95,7 +95,13 @@ public class PlayerPatch
                     Plugin._odinsMeadUsed = false;
                     Plugin._dvergersMeadUsed = false;
                     Plugin._hildirsMeadUsed = false;
+                    __instance.GetSEMan().AddStatusEffect(huginsCD);
                     __instance.TeleportTo(Plugin._startPoint, transform2.rotation, true);
+                }
+                else
+                {
+                    Logging.LogInfo("Start location not found, try again later..");
+                    return false;
                 }
 
                 break;
@@ -239,7 +245,6 @@ public class PlayerPatch
 
                 StatusEffect hildirsCD = ObjectDB.instance.GetStatusEffect("seltetor_tpmeads_cd".GetStableHashCode());
                 hildirsCD.m_ttl = Plugin._hildirsMeadCD.Value;
-                __instance.GetSEMan().AddStatusEffect(hildirsCD);
                 if (ZoneSystem.instance.FindClosestLocation("Hildir_camp", Vector3.zero,
                         out var closestHildirCamp))
                 {
@@ -252,11 +257,13 @@ public class PlayerPatch
                     Plugin._haldorsMeadUsed = false;
                     Plugin._odinsMeadUsed = false;
                     Plugin._hildirsMeadUsed = true;
+                    __instance.GetSEMan().AddStatusEffect(hildirsCD);
                     __instance.TeleportTo(Plugin._hildirPoint, transform.rotation, true);
                 }
                 else
                 {
                     Logging.LogInfo("Hildirs Camp not found, try again later..");
+                    return false;
                 }
 
                 break;
@@ -266,14 +273,16 @@ public class PlayerPatch
     }
 
     /// <summary>
-    /// Runs after every Player FixedUpdate. It halves the carry weight only on the first tick after
-    /// the buff has ended, then clears the flag, so one drink is undone exactly once.
+    /// Runs after every Player FixedUpdate. It halves the local player's carry weight only on the
+    /// first tick after the buff has ended, then clears the flag, so one drink is undone exactly
+    /// once. Other players' weights are left alone.
     /// </summary>
     [HarmonyPostfix]
     [HarmonyPatch(typeof(Player), "FixedUpdate")]
     public static void FixedUpdate_Postfix(ref Player __instance)
     {
-        if (__instance.GetSEMan().HaveStatusEffect("seltetor_herculeanbuff_duration".GetStableHashCode()) ||
+        if (__instance != Player.m_localPlayer ||
+            __instance.GetSEMan().HaveStatusEffect("seltetor_herculeanbuff_duration".GetStableHashCode()) ||
             !Plugin._countBegan) return;
         __instance.m_maxCarryWeight /= 2f;
         Plugin._countBegan = false;

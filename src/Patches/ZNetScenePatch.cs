@@ -20,8 +20,11 @@ public class ZNetScenePatch
         // Runs before the GetPrefab lookups below.
         RegisterPrefabsToZNetScene.Init();
         var fermenter = __instance.GetPrefab("fermenter").GetComponent<Fermenter>();
+        // The fermenter prefab outlives the scene, so a conversion added when an earlier world
+        // loaded is already there and is not added again.
         foreach (var alerter in Plugin.ToBeFermented)
         {
+            if (fermenter.m_conversion.Exists(conversion => conversion.m_from.name == alerter.Key.name)) continue;
             fermenter.m_conversion.Add(new Fermenter.ItemConversion
             {
                 m_producedItems = 10,
@@ -32,6 +35,7 @@ public class ZNetScenePatch
 
         foreach (var alerter in Plugin.ToBeFermented2)
         {
+            if (fermenter.m_conversion.Exists(conversion => conversion.m_from.name == alerter.Key.name)) continue;
             fermenter.m_conversion.Add(new Fermenter.ItemConversion
             {
                 m_producedItems = 1,
