@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Text.RegularExpressions;
 using UnityEngine;
 
 // The methods that the plug-in patches are kept out of inlining, so a patch always runs.
@@ -323,12 +322,6 @@ public class Localization
 	public static Localization instance => m_instance ??= new Localization();
 
 	public void AddWord(string key, string word) => m_words[key] = word;
-
-	/// <summary>
-	/// Replaces each $key token that has a word; other text stays as it is.
-	/// </summary>
-	public string Localize(string text) =>
-		Regex.Replace(text, @"\$(\w+)", match => m_words.GetValueOrDefault(match.Groups[1].Value, match.Value));
 }
 
 public class Recipe : ScriptableObject
