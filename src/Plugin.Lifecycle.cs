@@ -84,25 +84,21 @@ public partial class Plugin : BaseUnityPlugin
 
         // Section names are alike in every language, so a language switch keeps the saved values
         // and peers in other languages sync the same entries.
-        string haldorsMead = "Haldors Mead";
         // Every cooldown is clamped to 30–420 seconds. A value outside that range in the file is
         // replaced by the nearest bound when loaded.
-        _haldorsMeadCD = config(haldorsMead, "Haldors Mead Cooldown", 60f, new ConfigDescription(
+        _haldorsMeadCD = config("Haldors Mead", "Haldors Mead Cooldown", 60f, new ConfigDescription(
             "Haldor's mead cooldown duration in seconds. (Recommended: 60)",
             new AcceptableValueRange<float>(30f, 420f)));
 
-        string odinsMead = "Odins Mead";
-        _odinsMeadCD = config(odinsMead, "Odins Mead Cooldown", 120f, new ConfigDescription(
+        _odinsMeadCD = config("Odins Mead", "Odins Mead Cooldown", 120f, new ConfigDescription(
             "Odin's mead cooldown duration in seconds. (Recommended: 120)",
             new AcceptableValueRange<float>(30f, 420f)));
 
-        string knarrsMead = "Knarrs Mead";
-        _knarrsMeadCD = config(knarrsMead, "Knarrs Mead Cooldown", 60f, new ConfigDescription(
+        _knarrsMeadCD = config("Knarrs Mead", "Knarrs Mead Cooldown", 60f, new ConfigDescription(
             "Knarr's mead cooldown duration in seconds. (Recommended: 60)",
             new AcceptableValueRange<float>(30f, 420f)));
 
-        string huginsMead = "Hugins Mead";
-        _huginsMeadCD = config(huginsMead, "Hugins Mead Cooldown", 120f, new ConfigDescription(
+        _huginsMeadCD = config("Hugins Mead", "Hugins Mead Cooldown", 120f, new ConfigDescription(
             "Hugin's mead cooldown duration in seconds. (Recommended: 120)",
             new AcceptableValueRange<float>(30f, 420f)));
 
@@ -116,13 +112,11 @@ public partial class Plugin : BaseUnityPlugin
             new ConfigDescription("Herculean Buff duration in seconds. (Recommended: 300)",
                 new AcceptableValueRange<float>(30f, 420f)));
 
-        string dvergersMead = "Dvergers Mead";
-        _dvergersMeadCD = config(dvergersMead, "Dvergers Mead Cooldown", 120f, new ConfigDescription(
+        _dvergersMeadCD = config("Dvergers Mead", "Dvergers Mead Cooldown", 120f, new ConfigDescription(
             "Dvergers mead cooldown duration in seconds. (Recommended: 120)",
             new AcceptableValueRange<float>(30f, 420f)));
 
-        string hildirsMead = "Hildirs Mead";
-        _hildirsMeadCD = config(hildirsMead, "Hildirs Mead Cooldown", 120f,
+        _hildirsMeadCD = config("Hildirs Mead", "Hildirs Mead Cooldown", 120f,
             new ConfigDescription("Hildirs mead cooldown duration in seconds.",
                 new AcceptableValueRange<float>(30f, 420f)));
 
@@ -142,10 +136,9 @@ public partial class Plugin : BaseUnityPlugin
         // This must run after _Instance is set, because ConfigSetup.Init calls
         // Plugin._Instance.config.
         Patches.ConfigSetup.Init();
-        Assembly assembly = Assembly.GetExecutingAssembly();
         // Patches are applied only after every config entry exists, so patched code never sees an
         // unbound entry.
-        _harmony.PatchAll(assembly);
+        _harmony.PatchAll(Assembly.GetExecutingAssembly());
         ConfigWatcher();
     }
 
