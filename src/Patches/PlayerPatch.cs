@@ -49,10 +49,9 @@ public class PlayerPatch
                     // location's position.
                     Plugin._traderPoint = closest.m_position + Vector3.up;
                     var transform = __instance.transform;
-                    var pos = transform.position;
                     // Saved before teleporting so Knarr's mead can bring the player back here.
                     // Every teleporting mead except Knarr's overwrites it.
-                    Plugin._savedPosition = new Vector3(pos.x, pos.y, pos.z);
+                    Plugin._savedPosition = transform.position;
                     // At most one of these flags is true. It names the destination of the last
                     // teleport mead drunk.
                     Plugin._dvergersMeadUsed = true;
@@ -81,22 +80,19 @@ public class PlayerPatch
 
                 StatusEffect huginsCD = ObjectDB.instance.GetStatusEffect("seltetor_tpmeads_cd".GetStableHashCode());
                 huginsCD.m_ttl = Plugin._huginsMeadCD.Value;
-                var game = Game.instance;
-                if (ZoneSystem.instance.GetLocationIcon(game.m_StartLocation, out var hStonePosition))
+                if (ZoneSystem.instance.GetLocationIcon(Game.instance.m_StartLocation, out var startLocationPosition))
                 {
                     // Two units above the start location's icon position.
-                    Plugin._startPoint = hStonePosition + Vector3.up * 2;
-                    var transform2 = __instance.transform;
-                    var huginPosition = transform2.position;
-                    Plugin._savedPosition =
-                        new Vector3(huginPosition.x, huginPosition.y, huginPosition.z);
+                    Plugin._startPoint = startLocationPosition + Vector3.up * 2;
+                    var transform = __instance.transform;
+                    Plugin._savedPosition = transform.position;
                     Plugin._huginsMeadUsed = true;
                     Plugin._haldorsMeadUsed = false;
                     Plugin._odinsMeadUsed = false;
                     Plugin._dvergersMeadUsed = false;
                     Plugin._hildirsMeadUsed = false;
                     __instance.GetSEMan().AddStatusEffect(huginsCD);
-                    __instance.TeleportTo(Plugin._startPoint, transform2.rotation, true);
+                    __instance.TeleportTo(Plugin._startPoint, transform.rotation, true);
                 }
                 else
                 {
@@ -117,10 +113,7 @@ public class PlayerPatch
                 StatusEffect haldorsCD = ObjectDB.instance.GetStatusEffect("seltetor_tpmeads_cd".GetStableHashCode());
                 haldorsCD.m_ttl = Plugin._haldorsMeadCD.Value;
                 __instance.GetSEMan().AddStatusEffect(haldorsCD);
-                var game2 = Game.instance;
-                var haldorsMeadPosition = __instance.transform.position;
-                Plugin._savedPosition =
-                    new Vector3(haldorsMeadPosition.x, haldorsMeadPosition.y, haldorsMeadPosition.z);
+                Plugin._savedPosition = __instance.transform.position;
                 Plugin._haldorsMeadUsed = true;
                 Plugin._odinsMeadUsed = false;
                 Plugin._dvergersMeadUsed = false;
@@ -132,7 +125,7 @@ public class PlayerPatch
                 if (!Plugin._portalActivated)
                 {
                     // m_playerProfile is read through Traverse, which reaches the field by name.
-                    var playerProfile = (PlayerProfile) Traverse.Create(game2).Field("m_playerProfile").GetValue();
+                    var playerProfile = (PlayerProfile) Traverse.Create(Game.instance).Field("m_playerProfile").GetValue();
                     Plugin._spawnPoint = playerProfile.GetCustomSpawnPoint();
                     Plugin._spawnPoint.y += 0.5f;
                     __instance.TeleportTo(Plugin._spawnPoint, __instance.transform.rotation, true);
@@ -156,9 +149,7 @@ public class PlayerPatch
                 StatusEffect odinsCD = ObjectDB.instance.GetStatusEffect("seltetor_tpmeads_cd".GetStableHashCode());
                 odinsCD.m_ttl = Plugin._odinsMeadCD.Value;
                 __instance.GetSEMan().AddStatusEffect(odinsCD);
-                var game3 = Game.instance;
-                var odinsMeadPosition = __instance.transform.position;
-                Plugin._savedPosition = new Vector3(odinsMeadPosition.x, odinsMeadPosition.y, odinsMeadPosition.z);
+                Plugin._savedPosition = __instance.transform.position;
                 Plugin._odinsMeadUsed = true;
                 Plugin._haldorsMeadUsed = false;
                 Plugin._dvergersMeadUsed = false;
@@ -166,7 +157,7 @@ public class PlayerPatch
                 Plugin._hildirsMeadUsed = false;
                 if (!Plugin._portalActivated)
                 {
-                    var playerProfile = (PlayerProfile) Traverse.Create(game3).Field("m_playerProfile").GetValue();
+                    var playerProfile = (PlayerProfile) Traverse.Create(Game.instance).Field("m_playerProfile").GetValue();
                     Plugin._spawnPoint = playerProfile.GetCustomSpawnPoint();
                     Plugin._spawnPoint.y += 0.5f;
                     __instance.TeleportTo(Plugin._spawnPoint, __instance.transform.rotation, true);
@@ -224,10 +215,10 @@ public class PlayerPatch
                     ObjectDB.instance.GetStatusEffect("seltetor_herculesmead_cd".GetStableHashCode());
                 herculesCD.m_ttl = Plugin._herculesMeadCD.Value;
                 __instance.GetSEMan().AddStatusEffect(herculesCD);
-                StatusEffect herculemulator =
+                StatusEffect herculeanBuff =
                     ObjectDB.instance.GetStatusEffect("seltetor_herculeanbuff_duration".GetStableHashCode());
-                herculemulator.m_ttl = Plugin._herculesMeadEffectDuration.Value;
-                __instance.GetSEMan().AddStatusEffect(herculemulator);
+                herculeanBuff.m_ttl = Plugin._herculesMeadEffectDuration.Value;
+                __instance.GetSEMan().AddStatusEffect(herculeanBuff);
                 // Doubled here and halved in FixedUpdate_Postfix once the buff effect is gone, for
                 // example 300 to 600 and back to 300.
                 __instance.m_maxCarryWeight *= 2f;
@@ -250,8 +241,7 @@ public class PlayerPatch
                 {
                     Plugin._hildirPoint = closestHildirCamp.m_position + Vector3.up;
                     var transform = __instance.transform;
-                    var pos = transform.position;
-                    Plugin._savedPosition = new Vector3(pos.x, pos.y, pos.z);
+                    Plugin._savedPosition = transform.position;
                     Plugin._dvergersMeadUsed = false;
                     Plugin._huginsMeadUsed = false;
                     Plugin._haldorsMeadUsed = false;
