@@ -26,15 +26,15 @@ public class ZNetScenePatch
         // Registers the mod prefabs first so GetPrefab can find them.
         RegisterPrefabsToZNetScene.Init();
 
-        var oven = __instance.GetPrefab("fermenter").GetComponent<Fermenter>();
+        var fermenter = __instance.GetPrefab("fermenter").GetComponent<Fermenter>();
         // The fermenter prefab outlives the scene, so a conversion added when an earlier world
         // loaded is already there and is not added again.
         foreach (var kvp in Plugin.ToBeFermented)
         {
-            if (oven.m_conversion.Exists(conversion => conversion.m_from.name == kvp.Key.name)) continue;
+            if (fermenter.m_conversion.Exists(conversion => conversion.m_from.name == kvp.Key.name)) continue;
             // Keys are fermenter inputs and values are outputs. Each of these yields 10 items per
             // batch.
-            oven.m_conversion.Add(new Fermenter.ItemConversion
+            fermenter.m_conversion.Add(new Fermenter.ItemConversion
             {
                 m_producedItems = 10,
                 m_from = __instance.GetPrefab(kvp.Key.name).GetComponent<ItemDrop>(),
@@ -44,9 +44,9 @@ public class ZNetScenePatch
 
         foreach (var kvp in Plugin.ToBeFermented2)
         {
-            if (oven.m_conversion.Exists(conversion => conversion.m_from.name == kvp.Key.name)) continue;
+            if (fermenter.m_conversion.Exists(conversion => conversion.m_from.name == kvp.Key.name)) continue;
             // These conversions yield one item per batch.
-            oven.m_conversion.Add(new Fermenter.ItemConversion
+            fermenter.m_conversion.Add(new Fermenter.ItemConversion
             {
                 m_producedItems = 1,
                 m_from = __instance.GetPrefab(kvp.Key.name).GetComponent<ItemDrop>(),

@@ -22,25 +22,25 @@ public class ZNetScenePatch
         var fermenter = __instance.GetPrefab("fermenter").GetComponent<Fermenter>();
         // The fermenter prefab outlives the scene, so a conversion added when an earlier world
         // loaded is already there and is not added again.
-        foreach (var alerter in Plugin.ToBeFermented)
+        foreach (var baseToMead in Plugin.ToBeFermented)
         {
-            if (fermenter.m_conversion.Exists(conversion => conversion.m_from.name == alerter.Key.name)) continue;
+            if (fermenter.m_conversion.Exists(conversion => conversion.m_from.name == baseToMead.Key.name)) continue;
             fermenter.m_conversion.Add(new Fermenter.ItemConversion
             {
                 m_producedItems = 10,
-                m_from = __instance.GetPrefab(alerter.Key.name).GetComponent<ItemDrop>(),
-                m_to = __instance.GetPrefab(alerter.Value.name).GetComponent<ItemDrop>()
+                m_from = __instance.GetPrefab(baseToMead.Key.name).GetComponent<ItemDrop>(),
+                m_to = __instance.GetPrefab(baseToMead.Value.name).GetComponent<ItemDrop>()
             });
         }
 
-        foreach (var alerter in Plugin.ToBeFermented2)
+        foreach (var baseToMead in Plugin.ToBeFermented2)
         {
-            if (fermenter.m_conversion.Exists(conversion => conversion.m_from.name == alerter.Key.name)) continue;
+            if (fermenter.m_conversion.Exists(conversion => conversion.m_from.name == baseToMead.Key.name)) continue;
             fermenter.m_conversion.Add(new Fermenter.ItemConversion
             {
                 m_producedItems = 1,
-                m_from = __instance.GetPrefab(alerter.Key.name).GetComponent<ItemDrop>(),
-                m_to = __instance.GetPrefab(alerter.Value.name).GetComponent<ItemDrop>()
+                m_from = __instance.GetPrefab(baseToMead.Key.name).GetComponent<ItemDrop>(),
+                m_to = __instance.GetPrefab(baseToMead.Value.name).GetComponent<ItemDrop>()
             });
         }
     }

@@ -13,12 +13,12 @@ namespace TeleportationMeads.Utils
         /// </summary>
         public static SE_Stats CreateStatusEffects(string effectName, string m_name, Sprite icon)
         {
-            var s_E = ScriptableObject.CreateInstance<SE_Stats>();
-            s_E.name = effectName;
-            s_E.m_name = m_name;
-            s_E.m_tooltip = m_name;
-            s_E.m_icon = icon;
-            return s_E;
+            var statusEffect = ScriptableObject.CreateInstance<SE_Stats>();
+            statusEffect.name = effectName;
+            statusEffect.m_name = m_name;
+            statusEffect.m_tooltip = m_name;
+            statusEffect.m_icon = icon;
+            return statusEffect;
         }
 
         public static SE_Stats CreateHerculeanBuff(string effectName, string m_name, Sprite icon)
