@@ -55,147 +55,145 @@ public static class ConfigSetup
     /// </summary>
     public static void Init()
     {
-        string recipeSection = "Mead Base- Dvergrs Mead";
-        // Passes the section as a literal rather than recipeSection. The two strings must stay
-        // identical, or the enable flag ends up in a different section from its materials.
-        _dvergrMeadBaseEnable = Plugin._Instance.config("Mead Base- Dvergrs Mead", "Recipe", true,
+        string dvergrMeadBase = "Mead Base- Dvergrs Mead";
+        _dvergrMeadBaseEnable = Plugin._Instance.config(dvergrMeadBase, "Recipe", true,
             new ConfigDescription("Enable/Disables recipe. (Needs logout)"), true);
 
         // By default the Dvergr recipe uses up one BTM_HaldorMead, the same item name handled as
         // Haldor's mead when drunk.
-        _dvergrMeadBaseMat1 = Plugin._Instance.config(recipeSection, "Required Material 1",
+        _dvergrMeadBaseMat1 = Plugin._Instance.config(dvergrMeadBase, "Required Material 1",
             "BTM_HaldorMead:1",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _dvergrMeadBaseMat2 = Plugin._Instance.config(recipeSection, "Required Material 2",
+        _dvergrMeadBaseMat2 = Plugin._Instance.config(dvergrMeadBase, "Required Material 2",
             "SurtlingCore:1",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _dvergrMeadBaseMat3 = Plugin._Instance.config(recipeSection, "Required Material 3",
+        _dvergrMeadBaseMat3 = Plugin._Instance.config(dvergrMeadBase, "Required Material 3",
             "AncientSeed:10",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
-        _dvergrMeadBaseMat4 = Plugin._Instance.config(recipeSection, "Required Material 4",
+        _dvergrMeadBaseMat4 = Plugin._Instance.config(dvergrMeadBase, "Required Material 4",
             "GreydwarfEye:10",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
         // The Haldor, Hugin and Knarr defaults share their first three materials and differ only
         // in Required Material 4.
-        string recipeSection2 = "Mead Base- Haldors Mead";
-        _haldorMeadBaseEnable = Plugin._Instance.config(recipeSection2, "Recipe", true,
+        string haldorMeadBase = "Mead Base- Haldors Mead";
+        _haldorMeadBaseEnable = Plugin._Instance.config(haldorMeadBase, "Recipe", true,
             new ConfigDescription("Enable/Disables recipe. (Needs logout)"), true);
 
-        _haldorMeadBaseMat1 = Plugin._Instance.config(recipeSection2, "Required Material 1",
+        _haldorMeadBaseMat1 = Plugin._Instance.config(haldorMeadBase, "Required Material 1",
             "SurtlingCore:1",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _haldorMeadBaseMat2 = Plugin._Instance.config(recipeSection2, "Required Material 2",
+        _haldorMeadBaseMat2 = Plugin._Instance.config(haldorMeadBase, "Required Material 2",
             "GreydwarfEye:20",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _haldorMeadBaseMat3 = Plugin._Instance.config(recipeSection2, "Required Material 3",
+        _haldorMeadBaseMat3 = Plugin._Instance.config(haldorMeadBase, "Required Material 3",
             "AncientSeed:2",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
-        _haldorMeadBaseMat4 = Plugin._Instance.config(recipeSection2, "Required Material 4",
+        _haldorMeadBaseMat4 = Plugin._Instance.config(haldorMeadBase, "Required Material 4",
             "BeechSeeds:20",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
         // Hercules replaces the usual GreydwarfEye:20 in slot 2 with two CopperOre.
-        string recipeSection3 = "Mead Base- Hercules Mead";
-        _herculesMeadBaseEnable = Plugin._Instance.config(recipeSection3, "Recipe", true,
+        string herculesMeadBase = "Mead Base- Hercules Mead";
+        _herculesMeadBaseEnable = Plugin._Instance.config(herculesMeadBase, "Recipe", true,
             new ConfigDescription("Enable/Disables recipe. (Needs logout)"), true);
 
-        _herculesMeadBaseMat1 = Plugin._Instance.config(recipeSection3, "Required Material 1",
+        _herculesMeadBaseMat1 = Plugin._Instance.config(herculesMeadBase, "Required Material 1",
             "SurtlingCore:1",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _herculesMeadBaseMat2 = Plugin._Instance.config(recipeSection3, "Required Material 2",
+        _herculesMeadBaseMat2 = Plugin._Instance.config(herculesMeadBase, "Required Material 2",
             "CopperOre:2",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _herculesMeadBaseMat3 = Plugin._Instance.config(recipeSection3, "Required Material 3",
+        _herculesMeadBaseMat3 = Plugin._Instance.config(herculesMeadBase, "Required Material 3",
             "AncientSeed:2",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
-        _herculesMeadBaseMat4 = Plugin._Instance.config(recipeSection3, "Required Material 4",
+        _herculesMeadBaseMat4 = Plugin._Instance.config(herculesMeadBase, "Required Material 4",
             "GreydwarfEye:10",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        string recipeSection4 = "Mead Base- Hugins Mead";
-        _huginMeadBaseEnable = Plugin._Instance.config(recipeSection4, "Recipe", true,
+        string huginMeadBase = "Mead Base- Hugins Mead";
+        _huginMeadBaseEnable = Plugin._Instance.config(huginMeadBase, "Recipe", true,
             new ConfigDescription("Enable/Disables recipe. (Needs logout)"), true);
 
-        _huginMeadBaseMat1 = Plugin._Instance.config(recipeSection4, "Required Material 1",
+        _huginMeadBaseMat1 = Plugin._Instance.config(huginMeadBase, "Required Material 1",
             "SurtlingCore:1",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _huginMeadBaseMat2 = Plugin._Instance.config(recipeSection4, "Required Material 2",
+        _huginMeadBaseMat2 = Plugin._Instance.config(huginMeadBase, "Required Material 2",
             "GreydwarfEye:20",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _huginMeadBaseMat3 = Plugin._Instance.config(recipeSection4, "Required Material 3",
+        _huginMeadBaseMat3 = Plugin._Instance.config(huginMeadBase, "Required Material 3",
             "AncientSeed:2",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
-        _huginMeadBaseMat4 = Plugin._Instance.config(recipeSection4, "Required Material 4",
+        _huginMeadBaseMat4 = Plugin._Instance.config(huginMeadBase, "Required Material 4",
             "Feathers:10",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        string recipeSection5 = "Mead Base- Knarrs Mead";
-        _knarrMeadBaseEnable = Plugin._Instance.config(recipeSection5, "Recipe", true,
+        string knarrMeadBase = "Mead Base- Knarrs Mead";
+        _knarrMeadBaseEnable = Plugin._Instance.config(knarrMeadBase, "Recipe", true,
             new ConfigDescription("Enable/Disables recipe. (Needs logout)"), true);
 
-        _knarrMeadBaseMat1 = Plugin._Instance.config(recipeSection5, "Required Material 1",
+        _knarrMeadBaseMat1 = Plugin._Instance.config(knarrMeadBase, "Required Material 1",
             "SurtlingCore:1",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _knarrMeadBaseMat2 = Plugin._Instance.config(recipeSection5, "Required Material 2",
+        _knarrMeadBaseMat2 = Plugin._Instance.config(knarrMeadBase, "Required Material 2",
             "GreydwarfEye:20",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _knarrMeadBaseMat3 = Plugin._Instance.config(recipeSection5, "Required Material 3",
+        _knarrMeadBaseMat3 = Plugin._Instance.config(knarrMeadBase, "Required Material 3",
             "AncientSeed:2",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
-        _knarrMeadBaseMat4 = Plugin._Instance.config(recipeSection5, "Required Material 4",
+        _knarrMeadBaseMat4 = Plugin._Instance.config(knarrMeadBase, "Required Material 4",
             "Resin:20",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
         // Odin's default also requires one BTM_HaldorMead, plus more SurtlingCore and AncientSeed
         // than the base recipes.
-        string recipeSection6 = "Mead Base- Odins Mead";
-        _odinsMeadBaseEnable = Plugin._Instance.config(recipeSection6, "Recipe", true,
+        string odinMeadBase = "Mead Base- Odins Mead";
+        _odinsMeadBaseEnable = Plugin._Instance.config(odinMeadBase, "Recipe", true,
             new ConfigDescription("Enable/Disables recipe. (Needs logout)"), true);
 
-        _odinsMeadBaseMat1 = Plugin._Instance.config(recipeSection6, "Required Material 1",
+        _odinsMeadBaseMat1 = Plugin._Instance.config(odinMeadBase, "Required Material 1",
             "BTM_HaldorMead:1",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _odinsMeadBaseMat2 = Plugin._Instance.config(recipeSection6, "Required Material 2",
+        _odinsMeadBaseMat2 = Plugin._Instance.config(odinMeadBase, "Required Material 2",
             "SurtlingCore:2",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _odinsMeadBaseMat3 = Plugin._Instance.config(recipeSection6, "Required Material 3",
+        _odinsMeadBaseMat3 = Plugin._Instance.config(odinMeadBase, "Required Material 3",
             "AncientSeed:5",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
-        _odinsMeadBaseMat4 = Plugin._Instance.config(recipeSection6, "Required Material 4",
+        _odinsMeadBaseMat4 = Plugin._Instance.config(odinMeadBase, "Required Material 4",
             "Resin:10",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
         // Hildir's defaults match the Dvergr defaults slot for slot.
-        string recipeSection7 = "Mead Base- Hildirs Mead";
-        _hildirsMeadBaseEnable = Plugin._Instance.config(recipeSection7, "Recipe", true,
+        string hildirsMeadBase = "Mead Base- Hildirs Mead";
+        _hildirsMeadBaseEnable = Plugin._Instance.config(hildirsMeadBase, "Recipe", true,
             new ConfigDescription("Enable/Disables recipe. (Needs logout)"), true);
 
-        _hildirsMeadBaseMat1 = Plugin._Instance.config(recipeSection7, "Required Material 1",
+        _hildirsMeadBaseMat1 = Plugin._Instance.config(hildirsMeadBase, "Required Material 1",
             "BTM_HaldorMead:1",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _hildirsMeadBaseMat2 = Plugin._Instance.config(recipeSection7, "Required Material 2",
+        _hildirsMeadBaseMat2 = Plugin._Instance.config(hildirsMeadBase, "Required Material 2",
             "SurtlingCore:1",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
 
-        _hildirsMeadBaseMat3 = Plugin._Instance.config(recipeSection7,
+        _hildirsMeadBaseMat3 = Plugin._Instance.config(hildirsMeadBase,
             "Required Material 3",
             "AncientSeed:10",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
-        _hildirsMeadBaseMat4 = Plugin._Instance.config(recipeSection7,
+        _hildirsMeadBaseMat4 = Plugin._Instance.config(hildirsMeadBase,
             "Required Material 4",
             "GreydwarfEye:10",
             new ConfigDescription("Item name : amount (Needs logout)"), true);
