@@ -117,7 +117,7 @@ public static class Host
 			named = prefab.name;
 			ItemDrop.ItemData item = new() { m_shared = drop.m_itemData.m_shared, m_dropPrefab = prefab };
 			Player.m_inventory.Add(item);
-			if (Plugin.ToBeFermented.Values.Concat(Plugin.ToBeFermented2.Values).Contains(prefab))
+			if (Plugin.ToBeFermented.Values.Concat(Plugin.ToBeFermentedOnePerBatch.Values).Contains(prefab))
 				Player.ConsumeItem(item);
 		}
 		else

@@ -122,14 +122,14 @@ public partial class Plugin : BaseUnityPlugin
 
 
         // The bases are split across two dictionaries. Haldor, Knarr, Hugin and Hercules go into
-        // ToBeFermented; Odin, Dvergr and Hildir go into ToBeFermented2.
+        // ToBeFermented; Odin, Dvergr and Hildir go into ToBeFermentedOnePerBatch.
         ToBeFermented.Add(Patches.PrefabSetup._haldorMeadBase, Patches.PrefabSetup._haldorMead);
-        ToBeFermented2.Add(Patches.PrefabSetup._odinMeadBase, Patches.PrefabSetup._odinMead);
+        ToBeFermentedOnePerBatch.Add(Patches.PrefabSetup._odinMeadBase, Patches.PrefabSetup._odinMead);
         ToBeFermented.Add(Patches.PrefabSetup._knarrMeadBase, Patches.PrefabSetup._knarrMead);
         ToBeFermented.Add(Patches.PrefabSetup._huginMeadBase, Patches.PrefabSetup._huginMead);
         ToBeFermented.Add(Patches.PrefabSetup._herculesMeadBase, Patches.PrefabSetup._herculesMead);
-        ToBeFermented2.Add(Patches.PrefabSetup._dvergrMeadBase, Patches.PrefabSetup._dvergrMead);
-        ToBeFermented2.Add(Patches.PrefabSetup._hildirsMeadBase, Patches.PrefabSetup._hildirsMead);
+        ToBeFermentedOnePerBatch.Add(Patches.PrefabSetup._dvergrMeadBase, Patches.PrefabSetup._dvergrMead);
+        ToBeFermentedOnePerBatch.Add(Patches.PrefabSetup._hildirsMeadBase, Patches.PrefabSetup._hildirsMead);
 
 
 

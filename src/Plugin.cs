@@ -45,7 +45,7 @@ namespace TeleportationMeads
         #region OBJECTS
         // items dictionary
         public static readonly Dictionary<GameObject, GameObject> ToBeFermented = [];
-        public static readonly Dictionary<GameObject, GameObject> ToBeFermented2 = [];
+        public static readonly Dictionary<GameObject, GameObject> ToBeFermentedOnePerBatch = [];
         public static Plugin _Instance;
         #endregion
 

@@ -32,7 +32,7 @@ public class JobTests
 		Assert.Equal(14, prefabs.Length);
 		Assert.All(prefabs, prefab => Assert.NotNull(prefab.GetComponent<ItemDrop>()));
 		Assert.Equal(4, Plugin.ToBeFermented.Count);
-		Assert.Equal(3, Plugin.ToBeFermented2.Count);
+		Assert.Equal(3, Plugin.ToBeFermentedOnePerBatch.Count);
 		Assert.NotNull(ConfigSetup._hildirsMeadBaseMat4);
 
 		foreach ((System.Type type, string method) in new[] { (typeof(Player), "ConsumeItem"), (typeof(Player), "FixedUpdate"),

@@ -42,7 +42,7 @@ public class ZNetScenePatch
             });
         }
 
-        foreach (var kvp in Plugin.ToBeFermented2)
+        foreach (var kvp in Plugin.ToBeFermentedOnePerBatch)
         {
             if (fermenter.m_conversion.Exists(conversion => conversion.m_from.name == kvp.Key.name)) continue;
             // These conversions yield one item per batch.

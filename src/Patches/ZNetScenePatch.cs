@@ -6,7 +6,7 @@ namespace TeleportationMeads.Patches;
 
 /// <summary>
 /// After ZNetScene.Awake, adds a fermenter conversion for each pair in Plugin.ToBeFermented (10
-/// items per batch) and Plugin.ToBeFermented2 (1 item).
+/// items per batch) and Plugin.ToBeFermentedOnePerBatch (1 item).
 /// </summary>
 [HarmonyPatch(typeof(ZNetScene), "Awake")]
 public class ZNetScenePatch
@@ -33,7 +33,7 @@ public class ZNetScenePatch
             });
         }
 
-        foreach (var baseToMead in Plugin.ToBeFermented2)
+        foreach (var baseToMead in Plugin.ToBeFermentedOnePerBatch)
         {
             if (fermenter.m_conversion.Exists(conversion => conversion.m_from.name == baseToMead.Key.name)) continue;
             fermenter.m_conversion.Add(new Fermenter.ItemConversion
