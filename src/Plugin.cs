@@ -5,7 +5,6 @@ using LocalizationManager;
 using ServerSync;
 using System.Collections.Generic;
 using System.Reflection;
-using TeleportationMeads.Functions;
 using TeleportationMeads.Patches;
 using TeleportationMeads.Utils;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using HarmonyLib;
-using TeleportationMeads.Functions;
 using UnityEngine;
 
 namespace TeleportationMeads.Patches;

@@ -1,5 +1,4 @@
 using HarmonyLib;
-using TeleportationMeads.Functions;
 using TeleportationMeads.Utils;
 using UnityEngine;
 // ReSharper disable All
