@@ -8,7 +8,7 @@ using static TeleportationMeads.Tests.Play;
 namespace TeleportationMeads.Tests;
 
 /// <summary>
-/// The recipe settings that the item database job rests on.
+/// The recipe settings that the item database registration rests on.
 /// </summary>
 [Collection("Game")]
 public class RecipeRuleTests

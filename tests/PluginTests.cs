@@ -12,10 +12,10 @@ using static TeleportationMeads.Tests.Play;
 namespace TeleportationMeads.Tests;
 
 /// <summary>
-/// One test a job, through the plug-in as the host example joins it.
+/// One test for each thing the plug-in does, through the plug-in as the host example joins it.
 /// </summary>
 [Collection("Game")]
-public class JobTests
+public class PluginTests
 {
 	private const string CantTeleport = "<size=28>You can't teleport right now.</size>";
 
